@@ -139,7 +139,8 @@ public class Rigidbody : Component {
 	public void AddForce(Vector3 force) => velocity += force / mass * Time.deltaTime;
 	internal void Move() {
 		var dt = Time.deltaTime;
-		transform.position += (velocity *= 1 - drag * dt) * dt;
+		velocity *= 1 - drag * dt;
+		transform.position += velocity * dt;
 	}
 }
 public class ParticleEmitter : Component {
