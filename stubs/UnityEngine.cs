@@ -62,15 +62,15 @@ public static class Engine {
 			if(objects.Contains(r.owner))
 				if(Time.time >= r.wake) Run(r.owner, r.routine);
 				else routines.Add(r);
-		Send("OnPreRender", true);
+		Send("OnPreRender");
 		Input.buttonDown = -1;
 	}
 	internal static void Run(GameObject owner, IEnumerator routine) {
 		if(routine.MoveNext()) routines.Add((owner, routine, Time.time + (routine.Current is WaitForSeconds w ? w.seconds : 0)));
 	}
-	static void Send(string message, bool cameras = false) {
+	static void Send(string message) {
 		foreach(var g in objects.ToArray())
-			if(g.activeSelf && (!cameras || g.GetComponent<Camera>() != null))
+			if(g.activeSelf)
 				foreach(var c in g.components) Message(c, message);
 	}
 	internal static void Message(Component c, string message) =>

@@ -11,9 +11,10 @@ public class ExplosionTests {
 
 	[Fact]
 	public void ClickSpawnsOneExplosionSevenUnitsAhead() {
+		Camera.main.transform.position = new Vector3(1, 2, 3);
 		Example.Click(320, 240);
 		Engine.Step();
-		Assert.Equal(new Vector3(0, 0, 7), Assert.Single(Example.Find<ExplosionManager>()).transform.position);
+		Assert.Equal(new Vector3(1, 2, 10), Assert.Single(Example.Find<ExplosionManager>()).transform.position);
 	}
 
 	[Fact]

@@ -8,7 +8,7 @@ public class InitExp : MonoBehaviour {
 	public void Update() {
 		if(Input.GetMouseButtonDown(0)){
 			Ray ray = Camera.main.ScreenPointToRay ( Input.mousePosition );
-			Instantiate(expPrefab, ray.direction*7, Quaternion.identity);
+			Instantiate(expPrefab, ray.origin + ray.direction*7, Quaternion.identity);
 		}
 	}
 }
