@@ -26,7 +26,7 @@ public class ExplosionManager : MonoBehaviour {
 	public void Awake (){
 		pLife = particleEmitter.minEnergy;
 		for(var i = 0; i < turtleCount; i++){
-			SpawnTurtle(transform.position + Random.insideUnitSphere*turtleDistribution, turtleDirection, tutleDirectionRndAngle, (int) (turtleCount*turtleCountMulti), turtleForce, 1, turtleLife + Random.Range(turtleLifeRndPct*-1,turtleLifeRndPct));
+			SpawnTurtle(transform.position + Random.insideUnitSphere*turtleDistribution, turtleDirection, tutleDirectionRndAngle, (int) (turtleCount*turtleCountMulti), turtleForce, 1, turtleLife + Random.Range(-turtleLifeRndPct,turtleLifeRndPct));
 		}
 		StartCoroutine(CheckParticles());
 	}
@@ -36,7 +36,7 @@ public class ExplosionManager : MonoBehaviour {
 	public void Burst(Vector3 _pos, int _pCount, float _lifeFactor){
 		if(Time.timeScale > 0 && Random.value < burstFrequency){
 			for(var i = 0; i < _pCount; i++){
-				Vector3 dir = new Vector3(Random.Range(1f*-1,1f),Random.Range(1f*-1,1f),Random.Range(1f*-1,1f)).normalized*_lifeFactor*0.2f;
+				Vector3 dir = new Vector3(Random.Range(-1f,1f),Random.Range(-1f,1f),Random.Range(-1f,1f)).normalized*_lifeFactor*0.2f;
 				float size = Random.Range(pSizeMin, pSizeMax)* (_lifeFactor+0.2f);
 				particleEmitter.Emit(_pos,dir,size,pLife,Color.white);
 			}

@@ -46,7 +46,7 @@ public class TurtleManager : MonoBehaviour {
 	public void KillMe(){
 		if(ri < expMgr.maxRecursions){
 			for(int i = 0; i < cCount; i ++){
-				float life = (expMgr.turtleLife + Random.Range(expMgr.turtleLifeRndPct*-1,expMgr.turtleLifeRndPct)) * expMgr.turtleLifeMulti;
+				float life = (expMgr.turtleLife + Random.Range(-expMgr.turtleLifeRndPct,expMgr.turtleLifeRndPct)) * expMgr.turtleLifeMulti;
 				expMgr.SpawnTurtle(tform.position, rigidbody.velocity.normalized, expMgr.turtleDirRndMulti*dirRnd, (int)(cCount*expMgr.turtleCountMulti), rigidbody.velocity.magnitude*rigidbody.mass, ri+1, life);
 			}
 		}
